@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Player controller for the land levels: touch arrows steer, the "A" and "B" buttons jump and
