@@ -133,7 +133,7 @@ public class Peremeshenie : MonoBehaviour
 	{
 		if (vpravo) 
 		{
-			napravlenieKnopkami = -1;
+			napravlenieKnopkami = 1;
 		} else 
 		{
 			napravlenieKnopkami = 0;
@@ -145,7 +145,7 @@ public class Peremeshenie : MonoBehaviour
 	{
 		// The direction is rebuilt every frame from touches, so it falls back to 0 as soon as no
 		// arrow is touched.
-		napravlenie = 0;
+		napravlenie = napravlenieKnopkami;
 
 		// The second touch is checked first, so touch 0 wins when both touches hit an arrow. Rays
 		// reach only 3 units, so the arrow colliders must sit close to the camera.

@@ -61,6 +61,7 @@ public class PodVodoi : MonoBehaviour
 	{
 		if (!konec) {
 			Upravlenie_Android ();
+			UpravleniePc ();
 			Povorot ();
 			// The air bar follows the hero. It shrinks by 0.033 per second, so a full width of 1
 			// empties in about 30 s, but death comes at 15 s.
@@ -223,20 +224,19 @@ public class PodVodoi : MonoBehaviour
 		transform.eulerAngles = new Vector3(0f, Mathf.Lerp(transform.eulerAngles.y, rotete, 5 * Time.deltaTime), 0f);
 	}
 
-	/// <summary>
-	/// There is no konec guard, so every enemy contact that happens in the same frame costs another
-	/// life.
-	/// </summary>
 	private void Smert()
 	{
-
-		audioSo.PlayOneShot (vzrivZvuk);
-		konec = true;
-		vzriv.SetActive (true);
-		transform.GetChild (0).gameObject.SetActive (false);
-		GetComponent<Rigidbody> ().isKinematic = true;
-		GetComponent<CapsuleCollider> ().enabled = false;
-		jizni.minusHP++;
+		// The konec guard keeps several enemy contacts from costing more than one life.
+		if(!konec)
+		{
+			audioSo.PlayOneShot (vzrivZvuk);
+			konec = true;
+			vzriv.SetActive (true);
+			transform.GetChild (0).gameObject.SetActive (false);
+			GetComponent<Rigidbody> ().isKinematic = true;
+			GetComponent<CapsuleCollider> ().enabled = false;
+			jizni.minusHP++;
+		}
 	}
 
 	private void Reclam()
