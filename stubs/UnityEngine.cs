@@ -314,10 +314,10 @@ namespace UnityEngine
 			}
 			var now = Input.touches.Select (p => Physics.Raycast (Camera.main.ScreenPointToRay (p), out RaycastHit hit, 1000) ? hit.collider.GetComponent<EventTrigger> () : null)
 				.Where (t => t != null).ToHashSet ();
-			foreach (var t in now.Except (pressed).ToList ())
-				t.Run (EventTriggerType.PointerDown);
 			foreach (var t in pressed.Except (now).ToList ())
 				t.Run (EventTriggerType.PointerUp);
+			foreach (var t in now.Except (pressed).ToList ())
+				t.Run (EventTriggerType.PointerDown);
 			pressed = now;
 			foreach (var b in behaviours.Where (b => b.enabled && b.gameObject.active))
 				b.Call ("Update");
