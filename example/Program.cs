@@ -58,7 +58,8 @@ public static class Uroven
 
 		geroi = new GameObject ("geroi");
 		geroi.transform.position = new Vector3 (0, podVodoi ? 0.35f : 0.32f, 0);
-		geroi.transform.localScale = new Vector3 (0.2f, 0.2f, 0.2f);
+		float masshtab = podVodoi ? 0.15f : 0.2f;
+		geroi.transform.localScale = new Vector3 (masshtab, masshtab, masshtab);
 		var telo = geroi.AddComponent<Rigidbody> ();
 		telo.mass = 3;
 		telo.useGravity = !podVodoi;
