@@ -24,7 +24,7 @@ while ((stroka = Console.ReadLine ()) != null) {
 public static class Uroven
 {
 	public static GameObject geroi, skala;
-	static AudioSource [] zvuki;
+	public static AudioSource [] zvuki;
 	static readonly Dictionary<string, Vector2> upravlenie = new Dictionary<string, Vector2> ();
 
 	static GameObject Korobka (string imya, float x, float y, float shirina, float visota, bool trigger, Transform roditel = null)

@@ -180,24 +180,21 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
+		public Vector3 center;
 		internal abstract Vector3 halfSize { get; }
-		internal abstract Vector3 localCenter { get; }
-		internal Vector3 middle => transform.position + Vector3.Scale (localCenter, transform.localScale);
+		internal Vector3 middle => transform.position + Vector3.Scale (center, transform.localScale);
 		internal Vector3 half => Vector3.Scale (halfSize, transform.localScale);
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center = new Vector3 (), size = new Vector3 (1, 1, 1);
-		internal override Vector3 localCenter => center;
+		public Vector3 size = new Vector3 (1, 1, 1);
 		internal override Vector3 halfSize => size * 0.5f;
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center;
 		public float height = 2, radius = 0.5f;
-		internal override Vector3 localCenter => center;
 		internal override Vector3 halfSize => new Vector3 (radius, height / 2, radius);
 	}
 
@@ -250,6 +247,8 @@ namespace UnityEngine
 			return new Vector3 (a.half.x + b.half.x - Math.Abs (d.x), a.half.y + b.half.y - Math.Abs (d.y), a.half.z + b.half.z - Math.Abs (d.z));
 		}
 
+		internal static bool Overlaps (Vector3 overlap) => overlap.x > 0 && overlap.y > 0 && overlap.z > 0;
+
 		internal static void Step (float dt)
 		{
 			foreach (var body in Host.Active<Rigidbody> ().Where (b => !b.isKinematic).ToList ()) {
@@ -261,7 +260,7 @@ namespace UnityEngine
 					continue;
 				foreach (var solid in Host.Colliders ().Where (c => !c.isTrigger && c.gameObject != body.gameObject)) {
 					Vector3 o = Overlap (own, solid), p = body.position;
-					if (o.x <= 0 || o.y <= 0 || o.z <= 0)
+					if (!Overlaps (o))
 						continue;
 					float side = own.middle.x < solid.middle.x ? -1 : 1, up = own.middle.y < solid.middle.y ? -1 : 1;
 					if (o.x < o.y) {
@@ -328,7 +327,7 @@ namespace UnityEngine
 			Physics.Step (dt);
 			var bodies = Active<Rigidbody> ().Select (b => b.GetComponent<Collider> ()).Where (c => c != null && c.enabled).ToList ();
 			var inside = bodies.SelectMany (b => Colliders ().Where (t => t.isTrigger && t != b), (b, t) => (b, t))
-				.Where (p => { Vector3 o = Physics.Overlap (p.b, p.t); return o.x > 0 && o.y > 0 && o.z > 0; }).ToHashSet ();
+				.Where (p => Physics.Overlaps (Physics.Overlap (p.b, p.t))).ToHashSet ();
 			foreach (var p in inside)
 				Send (p.b, touching.Contains (p) ? "OnTriggerStay" : "OnTriggerEnter", p.t);
 			foreach (var p in touching.Except (inside))

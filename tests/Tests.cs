@@ -17,8 +17,7 @@ public abstract class Uroven_Test
 
 	protected static Vector3 Pos => Uroven.geroi.transform.position;
 	protected static bool Bool (string imya) => Uroven.geroi.transform.GetChild (0).GetComponent<Animator> ().GetBool (imya);
-	protected static string [] Zvuki => new [] { "Main Camera", "geroi" }
-		.SelectMany (o => GameObject.Find (o).GetComponent<AudioSource> ().played).Select (c => c.name).ToArray ();
+	protected static string [] Zvuki => Uroven.zvuki.SelectMany (z => z.played).Select (c => c.name).ToArray ();
 	protected static void Postavit (float x) => Uroven.geroi.transform.position = new Vector3 (x, Pos.y, 0);
 	protected static T Na<T> (string imya) where T : class => GameObject.Find (imya).GetComponent<T> ();
 
