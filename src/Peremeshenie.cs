@@ -340,12 +340,10 @@ public class Peremeshenie : MonoBehaviour
 	void OnTriggerEnter(Collider other)
 	{
 		if (other.tag == "finish") {
-			{
-				// The next scene is loaded by build index, so the levels must follow each other in
-				// Build Settings.
-				SceneManager.LoadScene (SceneManager.GetActiveScene ().buildIndex + 1);
-				this.enabled = false;
-			}
+			// The next scene is loaded by build index, so the levels must follow each other in
+			// Build Settings.
+			SceneManager.LoadScene (SceneManager.GetActiveScene ().buildIndex + 1);
+			this.enabled = false;
 		}
 		if (other.tag == "vrag") {
 			Smert ();
