@@ -43,7 +43,7 @@ public class Na_Zemle : Uroven_Test
 	public Na_Zemle () : base (false) { }
 
 	[Fact]
-	public void L1_arrows_walk_and_turn ()
+	public void Arrows_walk_and_turn ()
 	{
 		Uroven.Igrat (0.5f, ">");
 		Assert.InRange (Pos.x, 2.7f, 3.5f);
@@ -56,7 +56,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L2_held_buttons_walk_right_and_left ()
+	public void Held_buttons_walk_right_and_left ()
 	{
 		Uroven.Igrat (0.5f, "vpravo");
 		Assert.InRange (Pos.x, 2.7f, 3.5f);
@@ -67,7 +67,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L3_stops_short_of_a_wall ()
+	public void Stops_short_of_a_wall ()
 	{
 		Postavit (-3.6f);
 		Uroven.Igrat (0.3f, "<");
@@ -75,7 +75,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L4_jump_and_lift_while_held ()
+	public void Jump_and_lift_while_held ()
 	{
 		Uroven.Igrat (0.05f, "A");
 		Assert.Equal (new [] { "prijok" }, Zvuki);
@@ -103,7 +103,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L5_crouch_shrinks_the_capsule_and_does_not_walk ()
+	public void Crouch_shrinks_the_capsule_and_does_not_walk ()
 	{
 		var kapsula = Na<CapsuleCollider> ("geroi");
 		Uroven.Igrat (0.5f, "B", ">");
@@ -116,7 +116,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L6_walking_under_an_enemy_is_safe_jumping_into_it_kills ()
+	public void Walking_under_an_enemy_is_safe_jumping_into_it_kills ()
 	{
 		Uroven.Igrat (0.35f, "<");
 		Uroven.Igrat (0.5f);
@@ -129,7 +129,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L7_finish_loads_the_next_scene ()
+	public void Finish_loads_the_next_scene ()
 	{
 		Postavit (12);
 		Uroven.Igrat (0.5f, ">");
@@ -137,7 +137,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L8_activation_zone_shows_what_it_held ()
+	public void Activation_zone_shows_what_it_held ()
 	{
 		Assert.Null (GameObject.Find ("nagrada"));
 		Uroven.Igrat (0.4f, ">");
@@ -146,7 +146,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L9_level3_zone_sets_napravo_until_left ()
+	public void Level3_zone_sets_napravo_until_left ()
 	{
 		var animat = Na<Animator> ("zona3");
 		Uroven.Igrat (0.6f, ">");
@@ -157,7 +157,7 @@ public class Na_Zemle : Uroven_Test
 	}
 
 	[Fact]
-	public void L10_rides_a_platform_and_crouches_off_it ()
+	public void Rides_a_platform_and_crouches_off_it ()
 	{
 		var plastina = GameObject.Find ("plastina");
 		Uroven.Igrat (1, ">");
@@ -185,7 +185,7 @@ public class Pod_Vodoi : Uroven_Test
 	public Pod_Vodoi () : base (true) { }
 
 	[Fact]
-	public void W1_arrows_swim_sideways_with_a_long_drift ()
+	public void Arrows_swim_sideways_with_a_long_drift ()
 	{
 		Uroven.Igrat (0.5f, ">");
 		Assert.InRange (Pos.x, 1.4f, 1.7f);
@@ -196,7 +196,7 @@ public class Pod_Vodoi : Uroven_Test
 	}
 
 	[Fact]
-	public void W2_up_and_down_but_not_through_the_ground ()
+	public void Up_and_down_but_not_through_the_ground ()
 	{
 		Uroven.Igrat (0.3f, "A");
 		Assert.InRange (Pos.y, 1.2f, 1.3f);
@@ -205,7 +205,7 @@ public class Pod_Vodoi : Uroven_Test
 	}
 
 	[Fact]
-	public void W3_pc_keys_and_mouse_buttons ()
+	public void Pc_keys_and_mouse_buttons ()
 	{
 		Uroven.Igrat (0.5f, "right");
 		Assert.InRange (Pos.x, 1.99f, 2.01f);
@@ -217,7 +217,7 @@ public class Pod_Vodoi : Uroven_Test
 	}
 
 	[Fact]
-	public void W4_air_runs_out_and_drowns_once ()
+	public void Air_runs_out_and_drowns_once ()
 	{
 		Uroven.Igrat (4);
 		Assert.InRange (Uroven.skala.transform.localScale.x, 0.33f, 0.34f);
@@ -230,7 +230,7 @@ public class Pod_Vodoi : Uroven_Test
 	}
 
 	[Fact]
-	public void W5_air_zone_restarts_the_air ()
+	public void Air_zone_restarts_the_air ()
 	{
 		Uroven.Igrat (10);
 		Uroven.Igrat (0.4f, "<");
@@ -240,7 +240,7 @@ public class Pod_Vodoi : Uroven_Test
 	}
 
 	[Fact]
-	public void W7_zones_platform_and_finish ()
+	public void Zones_platform_and_finish ()
 	{
 		Uroven.Igrat (1.1f, ">");
 		Assert.True (Na<Animator> ("zona3").GetBool ("napravo"));
